@@ -12,7 +12,7 @@ using System.Windows.Data;
 using System.Windows.Input;
 using System.Windows.Media;
 using System.Windows.Media.Imaging;
-using ZoneController.Classes;
+using ZoneController.classes;
 using LT.NASetup64.ZoneController;
 using System.Text.RegularExpressions;
 
@@ -26,6 +26,7 @@ using Microsoft.EntityFrameworkCore;
 using System.Reflection;
 using WPF.UI.Common;
 using log4net;
+using DeviceHeartbeat = LT.NASetup64.ZoneController.Classes.DeviceHeartbeat;
 
 
 
@@ -200,9 +201,9 @@ namespace ZoneController.Views
         /// <summary>
         /// Reads the device and fills the form. Broadcast mode always reads through deviceInfo.
         /// Direct mode uses the given IP, and falls back to the broadcast read when ip is null.
-        /// Returns -1 after a message when nothing was read, otherwise 1.
+        /// Returns false after a message when nothing was read, otherwise true.
         /// </summary>
-        public int Connect(bool use_broadcast, string ip = null)
+        public bool Connect(bool use_broadcast, string ip = null)
         {
             USE_BROADCAST = use_broadcast; // set to broadcast preference
             if (USE_BROADCAST)
@@ -241,13 +242,13 @@ namespace ZoneController.Views
             if (deviceEx2 == null)
             {
                 BespokeFusion.MaterialMessageBox.Show("Problem Fetching Data", false);
-                return -1;
+                return false;
 
             }
 
             Load(deviceEx2);
 
-            return 1;
+            return true;
         }
 
         /// <summary>
@@ -1551,7 +1552,7 @@ namespace ZoneController.Views
 
                 int number = 1;
                 mcastlist.Items.Refresh();
-                List<mcastDirectoryObject> row = (from t1 in (IEnumerable)this.mcastlist.Items
+                List<mcastDirectoryObject> row = (from object t1 in (IEnumerable)this.mcastlist.Items
                                                   where t1 is mcastDirectoryObject
                                                   select t1).Cast<mcastDirectoryObject>().ToList();
              

@@ -12,20 +12,15 @@ using System.Windows.Media;
 using BespokeFusion;
 using LT.NASetup64.ZoneController;
 using LT.NASetup64.ZoneController.Classes;
-using LT_NASetup_WPF_HB.classes;
 using Microsoft.EntityFrameworkCore;
-using NAsetup_WPF_HB.classes.Database;
-using NAsetup_WPF_HB.classes.Database.Entity;
 using Newtonsoft.Json;
 using System.IO;
 using Microsoft.Win32;
-using NAsetup_WPF_HB;
 using log4net;
 using log4net.Repository.Hierarchy;
 using System.ComponentModel;
 using ZoneController.Database;
 using ZoneController.Database.Entity;
-using LT_NASetup_WPF_HB.views.Dialogs;
 using log4net.Config;
 using log4net.Appender;
 using System.Security.Principal;
@@ -34,6 +29,7 @@ using System.Collections;
 using ZoneController.Views.Utils;
 using System.Runtime.CompilerServices;
 using ZoneController.Views.Dialogs;
+using DeviceHeartbeat = LT.NASetup64.ZoneController.Classes.DeviceHeartbeat;
 
 namespace ZoneController.Views
 {

@@ -1,6 +1,6 @@
-using CYRINO.NASetup64.ZoneController;
+using LT.NASetup64.ZoneController;
 
-using CYRINO.NASetup64.ZoneController.Classes;
+using LT.NASetup64.ZoneController.Classes;
 
 using NetCoreServer;
 using System;
@@ -12,7 +12,6 @@ using System.Net.Sockets;
 
 using System.ComponentModel;
 using System.Timers;
-using System.Windows.Controls;
 
 using log4net;
 
@@ -25,9 +24,9 @@ namespace ZoneController.classes
         private static NASetup64 _nasetup64 = new NASetup64();
         public ObservableCollection<DeviceHeartbeat> devices = new ObservableCollection<DeviceHeartbeat>();
 
-        private static ILog BLog = LogManager.GetLogger("Beebop.Heatbeat");
+        private static ILog BLog = LogManager.GetLogger("Meldeza.Heatbeat");
 
-        public delegate void ProgressUpdate(CYRINO.NASetup64.ZoneController.Classes.DeviceHeartbeat value);
+        public delegate void ProgressUpdate(LT.NASetup64.ZoneController.Classes.DeviceHeartbeat value);
         public event ProgressUpdate OnProgressUpdate;
 
         private BackgroundWorker worker;
