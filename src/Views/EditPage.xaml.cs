@@ -140,8 +140,6 @@ namespace ZoneController.Views
         }
         /// <summary>
         /// Looks the device up by IP with NpSearchOne rather than taking a DeviceInfo.
-        /// LoadConfigSettings is not called here, so the time-server defaults stay empty and
-        /// forcing stays off.
         /// </summary>
         public EditPage(DeviceHeartbeat dInfo)
         {
@@ -169,13 +167,13 @@ namespace ZoneController.Views
 
             this.directorylist.PreviewMouseLeftButtonDown += new MouseButtonEventHandler(dcastlist_PreviewMouseLeftButtonDown);
             this.directorylist.Drop += new DragEventHandler(dcastlist_Drop);
-
+            LoadConfigSettings();
 
         }
 
         /// <summary>
-        /// Leaves EmpDs, D_EmpDs, the device IP and the time defaults unset. Connect must run
-        /// before any button that reads deviceEx2.
+        /// Leaves EmpDs, D_EmpDs and the device IP unset until Load has the device. Connect or
+        /// Load must run before any button that reads deviceEx2.
         /// </summary>
         public EditPage()
         {
@@ -194,7 +192,7 @@ namespace ZoneController.Views
 
             this.directorylist.PreviewMouseLeftButtonDown += new MouseButtonEventHandler(dcastlist_PreviewMouseLeftButtonDown);
             this.directorylist.Drop += new DragEventHandler(dcastlist_Drop);
-
+            LoadConfigSettings();
 
         }
 
@@ -252,13 +250,24 @@ namespace ZoneController.Views
         }
 
         /// <summary>
-        /// Fills the form from the given object but does not store it. Callers must assign the
-        /// deviceEx2 field first, because Modify, Save and the directory saves read the field. It
-        /// can be called again on an open window, as button_load does.
+        /// Fills the form from the given object and keeps it in the deviceEx2 field, which Modify,
+        /// Save and the directory saves read. An editor opened by EditPage() takes the device's MAC
+        /// and IP from it and loads that device's directories. It can be called again on an open
+        /// window, as button_load does.
         /// </summary>
         public void Load(DeviceEx2 deviceEx2)
         {
             Log.Debug("DeviceEx2 Load from Object");
+            this.deviceEx2 = deviceEx2;
+            if (EmpDs == null)
+            {
+                CURRENT_MAC_FOR_DEVICE = deviceEx2.Mac;
+                DEVICE_IP_ADDRESS = deviceEx2.getLocalIP();
+                EmpDs = new McastCollection(CURRENT_MAC_FOR_DEVICE);
+                this.mcastlist.DataContext = EmpDs;
+                D_EmpDs = new DirectoryCollection(CURRENT_MAC_FOR_DEVICE);
+                this.directorylist.DataContext = D_EmpDs;
+            }
 
             this.deviceid.Text = deviceEx2.getDeviceNumber();
 
@@ -742,7 +751,7 @@ namespace ZoneController.Views
             // write when nothing is selected, which happens after Load meets an unlisted code.
             if (this.baudrate.SelectedIndex >= 0 && this.baudrate.SelectedIndex < baud_values.Length && deviceEx2.port0.getBaud() != baud_values[this.baudrate.SelectedIndex]) { deviceEx2.port0.setBaud(baud_values[this.baudrate.SelectedIndex]); }
             if (this.agreement.SelectedIndex != (int)deviceEx2.port0.getProtocol()) { deviceEx2.port0.setProtocol(Convert.ToByte(this.agreement.SelectedIndex)); }
-            if (this.parity.SelectedIndex != (int)deviceEx2.port0.getParity()) { deviceEx2.port0.setProtocol(Convert.ToByte(this.parity.SelectedIndex)); }
+            if (this.parity.SelectedIndex != (int)deviceEx2.port0.getParity()) { deviceEx2.port0.setParity(Convert.ToByte(this.parity.SelectedIndex)); }
             if (this.operatingmode.SelectedIndex != (int)deviceEx2.port0.getWorkstyle()) { deviceEx2.port0.setWorkstyle(Convert.ToByte(this.operatingmode.SelectedIndex)); }
             if (this.aimsip.Text != deviceEx2.port0.getPeerIP()) { deviceEx2.port0.setPeerIP(this.aimsip.Text); }
             if (this.databits.SelectedIndex == 0)
@@ -783,11 +792,11 @@ namespace ZoneController.Views
             /// LAN2 UI settings
 
 
-            if (this.localport1.Text.Trim() != deviceEx2.port1.getLocalPort().ToString().Trim()) { deviceEx2.port0.setLocalPort((int)short.Parse(this.localport1.Text)); }
+            if (this.localport1.Text.Trim() != deviceEx2.port1.getLocalPort().ToString().Trim()) { deviceEx2.port1.setLocalPort((int)short.Parse(this.localport1.Text)); }
             if (this.targetport1.Text.Trim() != deviceEx2.port1.getPeerPort().ToString().Trim()) { deviceEx2.port1.setPeerPort((int)short.Parse(this.targetport1.Text)); }
             if (this.baudrate1.SelectedIndex >= 0 && this.baudrate1.SelectedIndex < baud_values.Length && deviceEx2.port1.getBaud() != baud_values[this.baudrate1.SelectedIndex]) { deviceEx2.port1.setBaud(baud_values[this.baudrate1.SelectedIndex]); }
             if (this.agreement1.SelectedIndex != (int)deviceEx2.port1.getProtocol()) { deviceEx2.port1.setProtocol(Convert.ToByte(this.agreement1.SelectedIndex)); }
-            if (this.parity1.SelectedIndex != (int)deviceEx2.port1.getParity()) { deviceEx2.port1.setProtocol(Convert.ToByte(this.parity1.SelectedIndex)); }
+            if (this.parity1.SelectedIndex != (int)deviceEx2.port1.getParity()) { deviceEx2.port1.setParity(Convert.ToByte(this.parity1.SelectedIndex)); }
             if (this.operatingmode1.SelectedIndex != (int)deviceEx2.port1.getWorkstyle()) { deviceEx2.port1.setWorkstyle(Convert.ToByte(this.operatingmode1.SelectedIndex)); }
             if (this.aimsip1.Text != deviceEx2.port1.getPeerIP()) { deviceEx2.port1.setPeerIP(this.aimsip1.Text); }
             if (this.databits1.SelectedIndex == 0)
@@ -1455,7 +1464,7 @@ namespace ZoneController.Views
             int number = 1;
             foreach (ZoneController.Database.Entity.mcastDirectoryObject r in row)
             {
-                r.Description = r.Description.Replace("|", "_");
+                r.Description = r.Description?.Replace("|", "_");
                 _dict.Add(number, r.mcastaddress + "|" + r.Description);
                 number++;
             }
@@ -1504,7 +1513,7 @@ namespace ZoneController.Views
 
                     // Rows with a blank description are not stored, and fastkey counts only the
                     // stored rows. Grid rows "Lobby", "", "Hall" get fastkeys 1 and 2.
-                    if (!String.IsNullOrEmpty(r.Description.Trim()))
+                    if (!String.IsNullOrEmpty(r.Description?.Trim()))
                     {
                         Log.Debug(number.ToString() + " Update " + r.Description + " " + r.mcastaddress);
 
@@ -1562,7 +1571,7 @@ namespace ZoneController.Views
                     ///
 
 
-                    if (!String.IsNullOrEmpty(r.Description.Trim()))
+                    if (!String.IsNullOrEmpty(r.Description?.Trim()))
                     {
                         Log.Debug("Default Update " + r.Description + " " + r.mcastaddress);
 
@@ -1622,7 +1631,7 @@ namespace ZoneController.Views
                 // Each contact is sent as "sipnumber|Description|groupname". For that reason '|'
                 // in the description becomes '_', and the bound row is changed as well. Keys run
                 // from 1 in grid order.
-                r.Description = r.Description.Replace("|", "_");
+                r.Description = r.Description?.Replace("|", "_");
                 _dict.Add(number, r.sipnumber+"|"+r.Description+"|"+r.groupname);
                 number++;
             }
@@ -1639,9 +1648,9 @@ namespace ZoneController.Views
             directory_save_Click(sender, e, null);
         }
 
-        private void directory_save_Click(object sender, RoutedEventArgs e, string doPush = null)
+        private void directory_save_Click(object sender, RoutedEventArgs e, string doPush = null, string mac = null)
         {
-            string current_mac = deviceEx2.Mac;
+            string current_mac = mac ?? deviceEx2.Mac;
             Log.Debug("contact save list called for "+current_mac);
 
             var res = new MessageBoxResult();
@@ -1673,7 +1682,7 @@ namespace ZoneController.Views
 
 
 
-                    if (!String.IsNullOrEmpty(r.Description.Trim()))
+                    if (!String.IsNullOrEmpty(r.Description?.Trim()))
                     {
                         Log.Debug(number.ToString() + " Update " + r.Description + " " + r.macaddress);
 
@@ -1703,7 +1712,7 @@ namespace ZoneController.Views
         private void directory_save_default_Click(object sender, RoutedEventArgs e)
         {
 
-            directory_save_Click(sender, e, DEFAULTMAC);
+            directory_save_Click(sender, e, null, DEFAULTMAC);
 
         }
 

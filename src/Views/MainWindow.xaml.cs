@@ -795,6 +795,7 @@ namespace ZoneController.Views
 
         private void timeservertemplate_Click(object sender, RoutedEventArgs e)
         {
+            LoadConfigSettings();
             timeserver ts = new timeserver(TIME_SERVER_1,TIME_SERVER_2,TIME_FORCE_LOAD);
             ts.ShowDialog();
         }

@@ -18,8 +18,7 @@ namespace ZoneController.Views
 
         /// <summary>
         /// Keeps a single template row. On first open it inserts a blank row so Modify has one to
-        /// update. Later opens copy the first row into the boxes, which otherwise keep their XAML
-        /// defaults.
+        /// update. Every open then copies the first row into the boxes.
         /// </summary>
         public mcasttemplate()
         {
@@ -30,7 +29,7 @@ namespace ZoneController.Views
                 // whatever boxes were filled before the error.
                 try
                 {
-                    // An empty table gets a blank row, and the boxes stay empty for this session.
+                    // An empty table gets a blank row, which then fills the boxes like any other.
                     if (DbContext.templates.Count() == 0)
                     {
                         Database.Entity.Template record = new Database.Entity.Template();
@@ -39,7 +38,7 @@ namespace ZoneController.Views
                         DbContext.SaveChanges();
 
                     }
-                    else // Set the default screen values for the template record
+                    // Set the default screen values for the template record
                     {
                         Log.Debug("Single Record Exists");
                         // Only the first row is read. Modify also uses the first row, so any extra
