@@ -74,7 +74,8 @@ await Task.WhenAll(sockets.Values.Select(async socket =>
         foreach (var device in devices.Where(d => (search || d.Socket == socket) && (head[1] == "" || string.Equals(head[1], d.Settings["Mac"], StringComparison.OrdinalIgnoreCase))))
         {
             byte[] answer = device.Handle(head[0], body);
-            Console.WriteLine($"{device.Settings["Mac"]} {head[0]} from {request.RemoteEndPoint}: {Encoding.UTF8.GetString(answer).Split('\n')[0]}");
+            string list = device.Lists.TryGetValue(head[0], out string[] entries) ? " [" + string.Join("; ", entries) + "]" : "";
+            Console.WriteLine($"{device.Settings["Mac"]} {head[0]} from {request.RemoteEndPoint}: {Encoding.UTF8.GetString(answer).Split('\n')[0]}{list}");
             await device.Socket.SendAsync(answer, request.RemoteEndPoint);
         }
     }
@@ -85,6 +86,7 @@ class Device(Dictionary<string, string> settings, UdpClient socket)
 {
     public Dictionary<string, string> Settings = settings;
     public readonly UdpClient Socket = socket;
+    public readonly Dictionary<string, string[]> Lists = new();
     private bool loggedIn;
 
     public static Dictionary<string, string> Parse(byte[] payload) => Encoding.UTF8.GetString(payload).Split('\n')
@@ -111,7 +113,7 @@ class Device(Dictionary<string, string> settings, UdpClient socket)
                 break;
             case "MCAST":
             case "CONTACTS":
-                Console.Write(Encoding.UTF8.GetString(body));
+                Lists[operation] = Encoding.UTF8.GetString(body).TrimEnd('\n').Split('\n');
                 break;
             default:
                 ok = false;
