@@ -155,7 +155,7 @@ class Device(Dictionary<string, string> settings, UdpClient socket)
             var answer = await client.ReceiveAsync(new CancellationTokenSource(2000).Token);
             return answer.Buffer.Length == size;
         }
-        catch (OperationCanceledException)
+        catch (Exception e) when (e is OperationCanceledException or SocketException)
         {
             return false;
         }
