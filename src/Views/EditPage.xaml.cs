@@ -600,8 +600,8 @@ namespace ZoneController.Views
 
             // Codec slot values map to list positions out of order. 1 selects G.711u (item 1), 2
             // selects G.711a (item 2) and 3 selects G.722 (item 0). 0 or any other value adds
-            // nothing. SelectedItems.Add only adds, so items selected by an earlier Load stay
-            // selected.
+            // nothing. Items selected by an earlier Load are cleared first.
+            this.talk_codec.SelectedItems.Clear();
             if (position1 == 1) { this.talk_codec.SelectedItems.Add(this.talk_codec.Items.GetItemAt(1)); }
             else if (position1 == 2) { this.talk_codec.SelectedItems.Add(this.talk_codec.Items.GetItemAt(2)); }
             else if (position1 == 3) { this.talk_codec.SelectedItems.Add(this.talk_codec.Items.GetItemAt(0)); }
@@ -716,24 +716,24 @@ namespace ZoneController.Views
             if (this.alternatedns.Text.Trim() != deviceEx2.getDNS_SERVER_1().Trim()) { deviceEx2.setDNS_SERVER_1(this.alternatedns.Text); }
             if (this.serveraddress.Text.Trim() != deviceEx2.getURL_SERVER_0().Trim()) { deviceEx2.setURL_SERVER_0(this.serveraddress.Text); }
 
-            // short.Parse accepts only whole numbers from -32768 to 32767. Empty or non-numeric
-            // text throws FormatException, and 40000 throws OverflowException. Nothing catches it
-            // here, so a bad value ends the click before the login prompt and nothing is written.
-            // Setters already called have still changed deviceEx2.
-            if (this.broadcast.Text.Trim() != deviceEx2.getServerPort().ToString().Trim()) { deviceEx2.setServerPort((int)short.Parse(this.broadcast.Text)); }
+            // Ports use ushort.Parse, which accepts whole numbers from 0 to 65535. Empty or
+            // non-numeric text throws FormatException, and 70000 throws OverflowException. Nothing
+            // catches it here, so a bad value ends the click before the login prompt and nothing
+            // is written. Setters already called have still changed deviceEx2.
+            if (this.broadcast.Text.Trim() != deviceEx2.getServerPort().ToString().Trim()) { deviceEx2.setServerPort((int)ushort.Parse(this.broadcast.Text)); }
 
             // Data Port on the Details tab and Target Port on the LAN1 tab both edit port0's peer
             // port. Data Port wins, and Target Port is applied only when Data Port is unchanged.
             // Example with 5000 on the device: Data Port left at 5000 and Target Port set to 6000
             // gives 6000, while Data Port 5001 with Target Port 6000 gives 5001.
             if (this.dataport.Text.Trim() != deviceEx2.port0.PeerPort.ToString().Trim()) {
-                Log.Debug("DataPort Changes <" +short.Parse(this.dataport.Text) +">");
-                deviceEx2.port0.setPeerPort((int)short.Parse(this.dataport.Text)); 
+                Log.Debug("DataPort Changes <" +ushort.Parse(this.dataport.Text) +">");
+                deviceEx2.port0.setPeerPort((int)ushort.Parse(this.dataport.Text)); 
             }
             else if (this.targetport.Text.Trim().TrimEnd('\0') != deviceEx2.port0.getPeerPort().ToString().Trim().TrimEnd('\0'))
             {
-                Log.Debug("Peer Port Changes <" + short.Parse(this.targetport.Text) + ">");
-                deviceEx2.port0.setPeerPort((int)short.Parse(this.targetport.Text));
+                Log.Debug("Peer Port Changes <" + ushort.Parse(this.targetport.Text) + ">");
+                deviceEx2.port0.setPeerPort((int)ushort.Parse(this.targetport.Text));
             }
 
             // The sliders snap to whole ticks from 0 to 100, so the int cast loses nothing.
@@ -745,7 +745,7 @@ namespace ZoneController.Views
 
             int[] baud_values = { 24, 48, 96, 192, 384, 576, 1152 };
 
-            if (this.localport.Text.Trim() != deviceEx2.port0.getLocalPort().ToString().Trim()) { deviceEx2.port0.setLocalPort((int)short.Parse(this.localport.Text)); }
+            if (this.localport.Text.Trim() != deviceEx2.port0.getLocalPort().ToString().Trim()) { deviceEx2.port0.setLocalPort((int)ushort.Parse(this.localport.Text)); }
             // The baud list index maps to the device code in baud_values, which is the rate
             // divided by 100: index 6 is code 1152, which is 115200. The range check skips the
             // write when nothing is selected, which happens after Load meets an unlisted code.
@@ -792,8 +792,8 @@ namespace ZoneController.Views
             /// LAN2 UI settings
 
 
-            if (this.localport1.Text.Trim() != deviceEx2.port1.getLocalPort().ToString().Trim()) { deviceEx2.port1.setLocalPort((int)short.Parse(this.localport1.Text)); }
-            if (this.targetport1.Text.Trim() != deviceEx2.port1.getPeerPort().ToString().Trim()) { deviceEx2.port1.setPeerPort((int)short.Parse(this.targetport1.Text)); }
+            if (this.localport1.Text.Trim() != deviceEx2.port1.getLocalPort().ToString().Trim()) { deviceEx2.port1.setLocalPort((int)ushort.Parse(this.localport1.Text)); }
+            if (this.targetport1.Text.Trim() != deviceEx2.port1.getPeerPort().ToString().Trim()) { deviceEx2.port1.setPeerPort((int)ushort.Parse(this.targetport1.Text)); }
             if (this.baudrate1.SelectedIndex >= 0 && this.baudrate1.SelectedIndex < baud_values.Length && deviceEx2.port1.getBaud() != baud_values[this.baudrate1.SelectedIndex]) { deviceEx2.port1.setBaud(baud_values[this.baudrate1.SelectedIndex]); }
             if (this.agreement1.SelectedIndex != (int)deviceEx2.port1.getProtocol()) { deviceEx2.port1.setProtocol(Convert.ToByte(this.agreement1.SelectedIndex)); }
             if (this.parity1.SelectedIndex != (int)deviceEx2.port1.getParity()) { deviceEx2.port1.setParity(Convert.ToByte(this.parity1.SelectedIndex)); }
@@ -823,7 +823,7 @@ namespace ZoneController.Views
             if (this.destinationurl1.Text.Trim() != deviceEx2.port1.getURL().Trim()) { deviceEx2.port1.setURL(this.destinationurl1.Text.Trim()); }
 
 
-            if (this.sip_port.Text.Trim() != deviceEx2.getSIPPort().ToString().Trim()) { deviceEx2.setSIPPort((int)short.Parse(sip_port.Text)); }
+            if (this.sip_port.Text.Trim() != deviceEx2.getSIPPort().ToString().Trim()) { deviceEx2.setSIPPort((int)ushort.Parse(sip_port.Text)); }
             if (this.sipserverip.Text.Trim(_trim) != deviceEx2.getSipServer().Trim(_trim)) { deviceEx2.setSipServer(this.sipserverip.Text.Trim(_trim)); }
 
             if (this.sip_password.Text.Trim() != deviceEx2.getSIPPassword().Trim()) { deviceEx2.setSIPPassword(this.sip_password.Text); }
@@ -833,8 +833,7 @@ namespace ZoneController.Views
             /// Multicast Entries.
 
             if (this.multicast1.Text.Trim() != deviceEx2.getMcast1IpAddress()) { deviceEx2.setMcast1IpAddress(this.multicast1.Text); }
-            // The multicast ports use int.Parse, so they accept values above 32767 that the
-            // short-parsed ports reject. Empty text still throws.
+            // The multicast ports use int.Parse. Empty text still throws.
             if (this.multicast1_port.Text.Trim() != deviceEx2.getMcast1Port().ToString()) { deviceEx2.setMcast1Port(int.Parse(this.multicast1_port.Text)); }
 
             if (this.multicast2.Text.Trim() != deviceEx2.getMcast2IpAddress()) { deviceEx2.setMcast2IpAddress(this.multicast2.Text); }
@@ -1151,10 +1150,11 @@ namespace ZoneController.Views
             string ip = this.ipaddress.Text;
             string version = deviceEx2.FirmwareVersion;
             file_name = file_name.Replace(":", "_");
-            // ReadAllBytes throws if no file was saved for this MAC, and nothing catches it. The
+            // With no file saved for this MAC, a message says so and the form is left as it is. The
             // IP from the form is reapplied after rebuilding, so the object carries the address
             // shown on screen rather than the one in the file. The firmware version comes from the
             // object being replaced.
+            if (!File.Exists(file_name)) { BespokeFusion.MaterialMessageBox.Show("File Not Found " + file_name, false); return; }
             byte[] source = File.ReadAllBytes(file_name);
             // Replacing the field means a later Modify, Save or directory save works on the loaded
             // settings, not on the ones read from the device.
@@ -1453,8 +1453,8 @@ namespace ZoneController.Views
         private void mcast_update_Click(object sender, RoutedEventArgs e)
         {
             Log.Debug("mcast_update_Click called");
-            ///Call Save Push then Push to DLL
-            mcast_save_Click(sender, e, "Push To Device");
+            ///Call Save Push then Push to DLL; a cancelled save pushes nothing
+            if (!mcast_save_Click(sender, e, "Push To Device")) { return; }
 
             mcastlist.Items.Refresh();
 
@@ -1482,7 +1482,7 @@ namespace ZoneController.Views
             mcast_save_Click(sender, e,null);
         }
 
-        private void mcast_save_Click(object sender, RoutedEventArgs e,string doPush=null)
+        private bool mcast_save_Click(object sender, RoutedEventArgs e,string doPush=null)
         {
             string current_mac = deviceEx2.Mac;
             Log.Debug("mcast save list called for " + current_mac);
@@ -1494,7 +1494,7 @@ namespace ZoneController.Views
             { res = BespokeFusion.MaterialMessageBox.ShowWithCancel("Are you sure you want to save then push?", false); }
             
             // ShowWithCancel returns OK or Cancel, and only Cancel stops the save.
-            if (res == MessageBoxResult.Cancel) { return; }
+            if (res == MessageBoxResult.Cancel) { return false; }
 
             using (SQLiteDBContext db = new SQLiteDBContext())
             {
@@ -1540,7 +1540,7 @@ namespace ZoneController.Views
 
 
             }
-
+            return true;
         }
 
         private void mcast_save_default_Click(object sender, RoutedEventArgs e)
@@ -1617,8 +1617,8 @@ namespace ZoneController.Views
         private void directory_update_Click(object sender, RoutedEventArgs e)
         {
             Log.Debug("directory_update_Click called");
-            ///Call Save Push then Push to DLL
-            directory_save_Click(sender, e, "Push To Device");
+            ///Call Save Push then Push to DLL; a cancelled save pushes nothing
+            if (!directory_save_Click(sender, e, "Push To Device")) { return; }
 
             directorylist.Items.Refresh();
 
@@ -1648,7 +1648,7 @@ namespace ZoneController.Views
             directory_save_Click(sender, e, null);
         }
 
-        private void directory_save_Click(object sender, RoutedEventArgs e, string doPush = null, string mac = null)
+        private bool directory_save_Click(object sender, RoutedEventArgs e, string doPush = null, string mac = null)
         {
             string current_mac = mac ?? deviceEx2.Mac;
             Log.Debug("contact save list called for "+current_mac);
@@ -1658,7 +1658,7 @@ namespace ZoneController.Views
             { res = MaterialMessageBox.ShowWithCancel("Are you sure you want to save?", false); }
             else
             { res = MaterialMessageBox.ShowWithCancel("Are you sure you want to save then push?", false); }
-            if (res == MessageBoxResult.Cancel) { return; }
+            if (res == MessageBoxResult.Cancel) { return false; }
 
             using (SQLiteDBContext db = new SQLiteDBContext())
             {
@@ -1707,6 +1707,7 @@ namespace ZoneController.Views
 
 
             }
+            return true;
         }
 
         private void directory_save_default_Click(object sender, RoutedEventArgs e)
