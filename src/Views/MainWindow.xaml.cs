@@ -626,11 +626,12 @@ namespace ZoneController.Views
 
             List<DeviceInfo> _devicesselected = new List<DeviceInfo>();
 
-            // Selection is read from the Select checkbox cells, not from the grid's row selection
-            // logged above, and ItemsSource must hold DeviceInfo items.
+            // Selection is read from IsSelected, which the Select checkbox column binds, not from
+            // the grid's row selection logged above, so rows scrolled out of view count too.
+            // ItemsSource must hold DeviceInfo items.
             foreach (DeviceInfo item in dataGrid.ItemsSource)
             {
-                if ((IsSelected.GetCellContent(item) as CheckBox).IsChecked.GetValueOrDefault())
+                if (item.IsSelected)
                 {
                     _devicesselected.Add(item);
                 }
