@@ -25,8 +25,8 @@ namespace ZoneController.Views
             InitializeComponent();
             using (var DbContext = new SQLiteDBContext())
             {
-                // A failure while loading is only logged at Debug. The window still opens with
-                // whatever boxes were filled before the error.
+                // A failure while loading is logged at Debug and disables Modify, so the boxes
+                // filled before the error cannot overwrite the stored template.
                 try
                 {
                     // An empty table gets a blank row, which then fills the boxes like any other.
@@ -84,7 +84,7 @@ namespace ZoneController.Views
                     }
 
                 }
-                catch (Exception e) { Log.Debug(e.Message); }
+                catch (Exception e) { Log.Debug(e.Message); modify.IsEnabled = false; }
             }
         }
 
@@ -111,12 +111,12 @@ namespace ZoneController.Views
                 try
                 {
                     // FirstOrDefault gives null on an empty table. The first assignment then
-                    // throws, and the catch only logs it.
+                    // throws, and the catch logs it and warns.
                     var val = DbContext.templates.AsQueryable<Database.Entity.Template>().FirstOrDefault();
                     Log.Debug("Update Mcast port1");
                     val.mcast1_add = multicast1.Text;
                     // int.Parse throws on an empty or non-numeric port box. Nothing reaches
-                    // SaveChanges, the changes die with the context, and no message is shown.
+                    // SaveChanges, the changes die with the context, and a warning says so.
                     val.mcast1_port = int.Parse(multicast1_port.Text);
 
                     Log.Debug("Update Mcast port2");
@@ -178,6 +178,7 @@ namespace ZoneController.Views
                 catch (Exception x)
                 {
                     Log.Debug("Exception : " + x.Message);
+                    BespokeFusion.MaterialMessageBox.ShowWarning("Template not saved: " + x.Message);
                 }
             }
         }
