@@ -15,9 +15,9 @@ namespace ZoneController.Views
         {
             // The first binding must supply the DataGridRow; any other value leaves item null.
             var item = values[0] as DataGridRow;
-            // The new-item placeholder row carries this internal type; null leaves its header
-            // blank.
-            if (item.DataContext?.GetType().FullName == "MS.Internal.NamedObject")
+            // No row, or the new-item placeholder row, which carries this internal type; null
+            // leaves its header blank.
+            if (item == null || item.DataContext?.GetType().FullName == "MS.Internal.NamedObject")
                 return null;
             // One-based numbering: row index 0 shows "1".
             return (item.GetIndex() + 1).ToString();
