@@ -112,8 +112,8 @@ namespace ZoneController.Migrations
                     b.Property<int>("mcast9_port")
                         .HasColumnType("INTEGER");
 
-                    b.Property<int>("volume")
-                        .HasColumnType("INTEGER");
+                    b.Property<double>("volume")
+                        .HasColumnType("REAL");
 
                     b.HasKey("Id");
 
