@@ -3,7 +3,7 @@ using System.Windows;
 namespace ZoneController.Views;
 
 /// <summary>
-/// Interaction logic for FindIP.xaml
+/// Interaction logic for FindIPWindow.xaml
 /// </summary>
 public partial class FindIPWindow : Window
 {

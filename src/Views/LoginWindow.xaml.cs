@@ -2,7 +2,7 @@ using System.Windows;
 
 namespace ZoneController.Views;
 /// <summary>
-/// Interaction logic for Login.xaml
+/// Interaction logic for LoginWindow.xaml
 /// </summary>
 public partial class LoginWindow : Window
 {
