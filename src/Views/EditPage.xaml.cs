@@ -55,11 +55,11 @@ namespace ZoneController.Views
 
         private List<mcastDirectoryObject> _mcastdir = new List<mcastDirectoryObject>();
 
-        public ObservableCollection<mcastDirectoryObject> EmpDs;
+        public ObservableCollection<mcastDirectoryObject> McastEntries;
 
         private List<ContactDirectoryObject> contactDirectoryObjects = new List<ContactDirectoryObject>();
 
-        public ObservableCollection<ContactDirectoryObject> D_EmpDs;
+        public ObservableCollection<ContactDirectoryObject> ContactEntries;
 
         public string CURRENT_MAC_FOR_DEVICE = "";
 
@@ -107,18 +107,18 @@ namespace ZoneController.Views
             this.port1header.IsEnabled = false;
             this.port0header.Visibility = Visibility.Hidden;
             this.port1header.Visibility = Visibility.Hidden;
-            EmpDs = new McastCollection(CURRENT_MAC_FOR_DEVICE);
-            this.mcastlist.DataContext = EmpDs;
+            McastEntries = new McastCollection(CURRENT_MAC_FOR_DEVICE);
+            this.mcastlist.DataContext = McastEntries;
 
-            D_EmpDs = new DirectoryCollection(CURRENT_MAC_FOR_DEVICE);
-            Log.Debug("CONTACT DIRECTORY COUNT = " + D_EmpDs.Count().ToString());
-            this.directorylist.DataContext = D_EmpDs;
+            ContactEntries = new DirectoryCollection(CURRENT_MAC_FOR_DEVICE);
+            Log.Debug("CONTACT DIRECTORY COUNT = " + ContactEntries.Count().ToString());
+            this.directorylist.DataContext = ContactEntries;
 
             this.mcastlist.PreviewMouseLeftButtonDown += new MouseButtonEventHandler(mcastlist_PreviewMouseLeftButtonDown);
             this.mcastlist.Drop += new DragEventHandler(mcastlist_Drop);
 
-            this.directorylist.PreviewMouseLeftButtonDown += new MouseButtonEventHandler(dcastlist_PreviewMouseLeftButtonDown);
-            this.directorylist.Drop += new DragEventHandler(dcastlist_Drop);
+            this.directorylist.PreviewMouseLeftButtonDown += new MouseButtonEventHandler(directorylist_PreviewMouseLeftButtonDown);
+            this.directorylist.Drop += new DragEventHandler(directorylist_Drop);
             LoadConfigSettings();
 
         }
@@ -155,25 +155,25 @@ namespace ZoneController.Views
             this.port1header.IsEnabled = false;
             this.port0header.Visibility = Visibility.Hidden;
             this.port1header.Visibility = Visibility.Hidden;
-            EmpDs = new McastCollection(CURRENT_MAC_FOR_DEVICE);
-            this.mcastlist.DataContext = EmpDs;
+            McastEntries = new McastCollection(CURRENT_MAC_FOR_DEVICE);
+            this.mcastlist.DataContext = McastEntries;
 
-            D_EmpDs = new DirectoryCollection(CURRENT_MAC_FOR_DEVICE);
-            Log.Debug("CONTACT DIRECTORY COUNT = " + D_EmpDs.Count().ToString());
-            this.directorylist.DataContext = D_EmpDs;
+            ContactEntries = new DirectoryCollection(CURRENT_MAC_FOR_DEVICE);
+            Log.Debug("CONTACT DIRECTORY COUNT = " + ContactEntries.Count().ToString());
+            this.directorylist.DataContext = ContactEntries;
 
             this.mcastlist.PreviewMouseLeftButtonDown += new MouseButtonEventHandler(mcastlist_PreviewMouseLeftButtonDown);
             this.mcastlist.Drop += new DragEventHandler(mcastlist_Drop);
 
-            this.directorylist.PreviewMouseLeftButtonDown += new MouseButtonEventHandler(dcastlist_PreviewMouseLeftButtonDown);
-            this.directorylist.Drop += new DragEventHandler(dcastlist_Drop);
+            this.directorylist.PreviewMouseLeftButtonDown += new MouseButtonEventHandler(directorylist_PreviewMouseLeftButtonDown);
+            this.directorylist.Drop += new DragEventHandler(directorylist_Drop);
             LoadConfigSettings();
 
         }
 
         /// <summary>
-        /// Leaves EmpDs, D_EmpDs and the device IP unset until Load has the device. Connect or
-        /// Load must run before any button that reads deviceEx2.
+        /// Leaves McastEntries, ContactEntries and the device IP unset until Load has the device.
+        /// Connect or Load must run before any button that reads deviceEx2.
         /// </summary>
         public EditPage()
         {
@@ -190,8 +190,8 @@ namespace ZoneController.Views
             this.mcastlist.PreviewMouseLeftButtonDown += new MouseButtonEventHandler(mcastlist_PreviewMouseLeftButtonDown);
             this.mcastlist.Drop += new DragEventHandler(mcastlist_Drop);
 
-            this.directorylist.PreviewMouseLeftButtonDown += new MouseButtonEventHandler(dcastlist_PreviewMouseLeftButtonDown);
-            this.directorylist.Drop += new DragEventHandler(dcastlist_Drop);
+            this.directorylist.PreviewMouseLeftButtonDown += new MouseButtonEventHandler(directorylist_PreviewMouseLeftButtonDown);
+            this.directorylist.Drop += new DragEventHandler(directorylist_Drop);
             LoadConfigSettings();
 
         }
@@ -259,14 +259,14 @@ namespace ZoneController.Views
         {
             Log.Debug("DeviceEx2 Load from Object");
             this.deviceEx2 = deviceEx2;
-            if (EmpDs == null)
+            if (McastEntries == null)
             {
                 CURRENT_MAC_FOR_DEVICE = deviceEx2.Mac;
                 DEVICE_IP_ADDRESS = deviceEx2.getLocalIP();
-                EmpDs = new McastCollection(CURRENT_MAC_FOR_DEVICE);
-                this.mcastlist.DataContext = EmpDs;
-                D_EmpDs = new DirectoryCollection(CURRENT_MAC_FOR_DEVICE);
-                this.directorylist.DataContext = D_EmpDs;
+                McastEntries = new McastCollection(CURRENT_MAC_FOR_DEVICE);
+                this.mcastlist.DataContext = McastEntries;
+                ContactEntries = new DirectoryCollection(CURRENT_MAC_FOR_DEVICE);
+                this.directorylist.DataContext = ContactEntries;
             }
 
             this.deviceid.Text = deviceEx2.getDeviceNumber();
@@ -1292,12 +1292,10 @@ namespace ZoneController.Views
                 return;
             }
 
-            McastCollection collectionEmployee = this.EmpDs as McastCollection;
+            mcastDirectoryObject movedEntry = McastEntries[prevRowIndex];
 
-            mcastDirectoryObject movedEmployee = collectionEmployee[prevRowIndex];
-
-            collectionEmployee.RemoveAt(prevRowIndex);
-            collectionEmployee.Insert(currDragDropRowIndex, movedEmployee);
+            McastEntries.RemoveAt(prevRowIndex);
+            McastEntries.Insert(currDragDropRowIndex, movedEntry);
 
 
         }
@@ -1350,13 +1348,13 @@ namespace ZoneController.Views
             // The placeholder row is not an mcastDirectoryObject, so pressing on it starts no
             // drag. DoDragDrop blocks until the drop completes, and mcastlist_Drop runs inside it
             // using the prevRowIndex set here.
-            mcastDirectoryObject selectedEmployee = mcastlist.Items[prevRowIndex] as mcastDirectoryObject;
+            mcastDirectoryObject selectedEntry = mcastlist.Items[prevRowIndex] as mcastDirectoryObject;
 
-            if (selectedEmployee == null) { return; }
+            if (selectedEntry == null) { return; }
             DragDropEffects dragDropEffects = DragDropEffects.Move;
-            if (DragDrop.DoDragDrop(mcastlist, selectedEmployee, dragDropEffects) != DragDropEffects.None)
+            if (DragDrop.DoDragDrop(mcastlist, selectedEntry, dragDropEffects) != DragDropEffects.None)
             {
-                mcastlist.SelectedItem = selectedEmployee;
+                mcastlist.SelectedItem = selectedEntry;
             }
 
         }
@@ -1366,9 +1364,9 @@ namespace ZoneController.Views
             e.Row.Header = e.Row.GetIndex().ToString();
         }
 
-        private void dcastlist_Drop(object sender, DragEventArgs e)
+        private void directorylist_Drop(object sender, DragEventArgs e)
         {
-            Log.Debug("dcastlist_drop called");
+            Log.Debug("directorylist_Drop called");
             /// If the previous index was out of range then just return.
             if (prevRowIndex < 0) { Log.Debug("Exit 1");  return; }
 
@@ -1389,12 +1387,10 @@ namespace ZoneController.Views
                 return;
             }
 
-            DirectoryCollection collectionEmployee = this.D_EmpDs as DirectoryCollection;
+            ContactDirectoryObject movedEntry = ContactEntries[prevRowIndex];
 
-            ContactDirectoryObject movedEmployee = collectionEmployee[prevRowIndex];
-
-            collectionEmployee.RemoveAt(prevRowIndex);
-            collectionEmployee.Insert(currDragDropRowIndex, movedEmployee);
+            ContactEntries.RemoveAt(prevRowIndex);
+            ContactEntries.Insert(currDragDropRowIndex, movedEntry);
 
         }
 
@@ -1428,7 +1424,7 @@ namespace ZoneController.Views
             return posBounds.Contains(theMousePos);
         }
 
-        private void dcastlist_PreviewMouseLeftButtonDown(object sender, MouseButtonEventArgs e)
+        private void directorylist_PreviewMouseLeftButtonDown(object sender, MouseButtonEventArgs e)
         {
             prevRowIndex = d_GetDataGridItemCurrentRowIndex(e.GetPosition);
 
@@ -1438,13 +1434,13 @@ namespace ZoneController.Views
 
             // The placeholder row is not a ContactDirectoryObject, so pressing on it starts no
             // drag. The drop handler runs inside DoDragDrop and reads prevRowIndex from here.
-            ContactDirectoryObject selectedEmployee = directorylist.Items[prevRowIndex] as ContactDirectoryObject;
+            ContactDirectoryObject selectedEntry = directorylist.Items[prevRowIndex] as ContactDirectoryObject;
 
-            if (selectedEmployee == null) { return; }
+            if (selectedEntry == null) { return; }
             DragDropEffects dragDropEffects = DragDropEffects.Move;
-            if (DragDrop.DoDragDrop(directorylist, selectedEmployee, dragDropEffects) != DragDropEffects.None)
+            if (DragDrop.DoDragDrop(directorylist, selectedEntry, dragDropEffects) != DragDropEffects.None)
             {
-                directorylist.SelectedItem = selectedEmployee;
+                directorylist.SelectedItem = selectedEntry;
             }
 
 
@@ -1604,10 +1600,9 @@ namespace ZoneController.Views
             if(res == MessageBoxResult.Cancel) { return; }
 
             // Load Default only rebinds the grid to the default rows. They are stored under this
-            // device's MAC only when Save is pressed. The new collection is still a
-            // McastCollection, which the cast in mcastlist_Drop relies on.
-            EmpDs = new McastCollection(DEFAULTMAC);
-            this.mcastlist.DataContext = EmpDs;
+            // device's MAC only when Save is pressed.
+            McastEntries = new McastCollection(DEFAULTMAC);
+            this.mcastlist.DataContext = McastEntries;
             mcastlist.Items.Refresh();
 
 
@@ -1723,9 +1718,9 @@ namespace ZoneController.Views
 
             if (res == MessageBoxResult.Cancel) { return; }
             // The default contacts are shown only. They become this device's list once Save is
-            // pressed, and DirectoryCollection keeps the cast in dcastlist_Drop valid.
-            D_EmpDs = new DirectoryCollection(DEFAULTMAC);
-            this.directorylist.DataContext = D_EmpDs;
+            // pressed.
+            ContactEntries = new DirectoryCollection(DEFAULTMAC);
+            this.directorylist.DataContext = ContactEntries;
             directorylist.Items.Refresh();
 
 
@@ -1746,9 +1741,9 @@ namespace ZoneController.Views
         }
 
 
-        private void EmpDsfiltered_OnFilter(object sender, FilterEventArgs e)
+        private void McastEntriesFiltered_OnFilter(object sender, FilterEventArgs e)
         {
-            Log.Debug("EmpDsfiltered_OnFilter called with mac "+CURRENT_MAC_FOR_DEVICE);
+            Log.Debug("McastEntriesFiltered_OnFilter called with mac "+CURRENT_MAC_FOR_DEVICE);
             // Accepts only rows whose MAC matches this window's device.
             if ((e.Item as mcastDirectoryObject).macaddress == CURRENT_MAC_FOR_DEVICE)
                 e.Accepted = true;
@@ -1756,9 +1751,9 @@ namespace ZoneController.Views
                 e.Accepted = false;
         }
 
-        private void D_EmpDsfiltered_OnFilter(object sender, FilterEventArgs e)
+        private void ContactEntriesFiltered_OnFilter(object sender, FilterEventArgs e)
         {
-            Log.Debug("D_EmpDsfiltered_OnFilter called with mac "+CURRENT_MAC_FOR_DEVICE);
+            Log.Debug("ContactEntriesFiltered_OnFilter called with mac "+CURRENT_MAC_FOR_DEVICE);
             if ((e.Item as ContactDirectoryObject).macaddress == CURRENT_MAC_FOR_DEVICE)
                 e.Accepted = true;
             else
