@@ -104,7 +104,7 @@ namespace ZoneController.Views
 
             System.Windows.Style style1 = new System.Windows.Style(typeof(System.Windows.Controls.DataGridRow));
             style1.Setters.Add(new EventSetter(Control.MouseDoubleClickEvent,
-                                               new MouseButtonEventHandler(Row_DoubleClick1)));
+                                               new MouseButtonEventHandler(CachedRow_DoubleClick)));
             cacheddevices.RowStyle = style1;
 
 
@@ -158,7 +158,7 @@ namespace ZoneController.Views
 
             
             // The grid binds to the collection that exists at this moment. Later updates go
-            // through s1_OnProgressUpdate, which rebinds it.
+            // through HB_OnProgressUpdate, which rebinds it.
             heartbeatgrid.ItemsSource = _heartbeat;
         }
         
@@ -331,9 +331,9 @@ namespace ZoneController.Views
 
 
 
-        private void Row_DoubleClick1(object sender, MouseButtonEventArgs e)
+        private void CachedRow_DoubleClick(object sender, MouseButtonEventArgs e)
         {
-            Log.Debug("Row_DoubleClick1 Called");
+            Log.Debug("CachedRow_DoubleClick Called");
 
             LoadConfigSettings();
 
@@ -720,10 +720,10 @@ namespace ZoneController.Views
             server = new HBServer(IPAddress.Any, HB_PORT);
             // Both ports feed the same handler, so beats from either server land in one list keyed
             // by Mac.
-            server.OnProgressUpdate += s1_OnProgressUpdate;
+            server.OnProgressUpdate += HB_OnProgressUpdate;
 
             server1 = new HBServer(IPAddress.Any, HB_PORT_Beat);
-            server1.OnProgressUpdate += s1_OnProgressUpdate;
+            server1.OnProgressUpdate += HB_OnProgressUpdate;
 
             BLog.Info("Server starting...");
             // Both servers listen on all local interfaces, on ports 8877 and 8893.
@@ -756,7 +756,7 @@ namespace ZoneController.Views
 
 
 
-        private void s1_OnProgressUpdate(DeviceHeartbeat _d) {
+        private void HB_OnProgressUpdate(DeviceHeartbeat _d) {
 
             BLog.Info("Progress Reported " + _d.Mac);
 

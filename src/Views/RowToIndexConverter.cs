@@ -25,9 +25,9 @@ namespace ZoneController.Views
         {    
             // Only a DataGridRow yields an index; GetIndex is zero-based, so the first row shows
             // 0.
-            if(value is DataGridRow item0)
+            if(value is DataGridRow row)
             {
-                return item0.GetIndex();
+                return row.GetIndex();
             }    
             // Non-row values give an empty string rather than null.
             return "";

@@ -26,16 +26,16 @@ namespace ZoneController.Views
         /// Only the exact lowercase string "true" ticks the box. Any other value, including null,
         /// leaves it unchecked.
         /// </summary>
-        public timeserver(string t1, string t2, string f1)
+        public timeserver(string timeServer1, string timeServer2, string force)
         {
 
             InitializeComponent();
 
-            TIME_SERVER_1 = t1;
-            TIME_SERVER_2 = t2;
-            ts1.Text = t1;
-            ts2.Text = t2;
-            if (f1 == "true")
+            TIME_SERVER_1 = timeServer1;
+            TIME_SERVER_2 = timeServer2;
+            ts1.Text = timeServer1;
+            ts2.Text = timeServer2;
+            if (force == "true")
                 cb2.IsChecked = true;
             else
                 cb2.IsChecked = false;
