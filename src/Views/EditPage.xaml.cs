@@ -720,7 +720,7 @@ namespace ZoneController.Views
             // non-numeric text throws FormatException, and 70000 throws OverflowException. Nothing
             // catches it here, so a bad value ends the click before the login prompt and nothing
             // is written. Setters already called have still changed deviceEx2.
-            if (this.broadcast.Text.Trim() != deviceEx2.getServerPort().ToString().Trim()) { deviceEx2.setServerPort((int)ushort.Parse(this.broadcast.Text)); }
+            if (this.broadcast.Text.Trim() != deviceEx2.getServerPort().ToString().Trim()) { deviceEx2.setServerPort(ushort.Parse(this.broadcast.Text)); }
 
             // Data Port on the Details tab and Target Port on the LAN1 tab both edit port0's peer
             // port. Data Port wins, and Target Port is applied only when Data Port is unchanged.
@@ -728,12 +728,12 @@ namespace ZoneController.Views
             // gives 6000, while Data Port 5001 with Target Port 6000 gives 5001.
             if (this.dataport.Text.Trim() != deviceEx2.port0.PeerPort.ToString().Trim()) {
                 Log.Debug("DataPort Changes <" +ushort.Parse(this.dataport.Text) +">");
-                deviceEx2.port0.setPeerPort((int)ushort.Parse(this.dataport.Text)); 
+                deviceEx2.port0.setPeerPort(ushort.Parse(this.dataport.Text)); 
             }
             else if (this.targetport.Text.Trim().TrimEnd('\0') != deviceEx2.port0.getPeerPort().ToString().Trim().TrimEnd('\0'))
             {
                 Log.Debug("Peer Port Changes <" + ushort.Parse(this.targetport.Text) + ">");
-                deviceEx2.port0.setPeerPort((int)ushort.Parse(this.targetport.Text));
+                deviceEx2.port0.setPeerPort(ushort.Parse(this.targetport.Text));
             }
 
             // The sliders snap to whole ticks from 0 to 100, so the int cast loses nothing.
@@ -745,14 +745,14 @@ namespace ZoneController.Views
 
             int[] baud_values = { 24, 48, 96, 192, 384, 576, 1152 };
 
-            if (this.localport.Text.Trim() != deviceEx2.port0.getLocalPort().ToString().Trim()) { deviceEx2.port0.setLocalPort((int)ushort.Parse(this.localport.Text)); }
+            if (this.localport.Text.Trim() != deviceEx2.port0.getLocalPort().ToString().Trim()) { deviceEx2.port0.setLocalPort(ushort.Parse(this.localport.Text)); }
             // The baud list index maps to the device code in baud_values, which is the rate
             // divided by 100: index 6 is code 1152, which is 115200. The range check skips the
             // write when nothing is selected, which happens after Load meets an unlisted code.
             if (this.baudrate.SelectedIndex >= 0 && this.baudrate.SelectedIndex < baud_values.Length && deviceEx2.port0.getBaud() != baud_values[this.baudrate.SelectedIndex]) { deviceEx2.port0.setBaud(baud_values[this.baudrate.SelectedIndex]); }
-            if (this.agreement.SelectedIndex != (int)deviceEx2.port0.getProtocol()) { deviceEx2.port0.setProtocol(Convert.ToByte(this.agreement.SelectedIndex)); }
-            if (this.parity.SelectedIndex != (int)deviceEx2.port0.getParity()) { deviceEx2.port0.setParity(Convert.ToByte(this.parity.SelectedIndex)); }
-            if (this.operatingmode.SelectedIndex != (int)deviceEx2.port0.getWorkstyle()) { deviceEx2.port0.setWorkstyle(Convert.ToByte(this.operatingmode.SelectedIndex)); }
+            if (this.agreement.SelectedIndex != deviceEx2.port0.getProtocol()) { deviceEx2.port0.setProtocol(Convert.ToByte(this.agreement.SelectedIndex)); }
+            if (this.parity.SelectedIndex != deviceEx2.port0.getParity()) { deviceEx2.port0.setParity(Convert.ToByte(this.parity.SelectedIndex)); }
+            if (this.operatingmode.SelectedIndex != deviceEx2.port0.getWorkstyle()) { deviceEx2.port0.setWorkstyle(Convert.ToByte(this.operatingmode.SelectedIndex)); }
             if (this.aimsip.Text != deviceEx2.port0.getPeerIP()) { deviceEx2.port0.setPeerIP(this.aimsip.Text); }
             if (this.databits.SelectedIndex == 0)
             {
@@ -770,11 +770,11 @@ namespace ZoneController.Views
             {
                 if (deviceEx2.port0.getStopBit() != 2) { deviceEx2.port0.setStopBit(2); }
             }
-            if (this.flowcontrol.SelectedIndex != (int)deviceEx2.port0.getFlowCtrl()) { deviceEx2.port0.setFlowCtrl((int)this.flowcontrol.SelectedIndex); }
-            if (this.keepalive.Text.Trim() != deviceEx2.port0.getKeepLive().ToString().Trim()) { deviceEx2.port0.setKeepLive((int)short.Parse(this.keepalive.Text.Trim())); }
-            if (this.longestpacket.Text.Trim() != deviceEx2.port0.getMaxPackLen().ToString().Trim()) { deviceEx2.port0.setMaxPackLen((int)short.Parse(this.longestpacket.Text.Trim())); }
-            if (this.maxchar.Text.Trim() != deviceEx2.port0.getLeastTime().ToString().Trim()) { deviceEx2.port0.setLeastTime((int)short.Parse(this.maxchar.Text.Trim())); }
-            if (this.useurl.SelectedIndex != (int)deviceEx2.port0.getURLEnable()) { deviceEx2.port0.setURLEnable(this.useurl.SelectedIndex); }
+            if (this.flowcontrol.SelectedIndex != deviceEx2.port0.getFlowCtrl()) { deviceEx2.port0.setFlowCtrl(this.flowcontrol.SelectedIndex); }
+            if (this.keepalive.Text.Trim() != deviceEx2.port0.getKeepLive().ToString().Trim()) { deviceEx2.port0.setKeepLive(short.Parse(this.keepalive.Text.Trim())); }
+            if (this.longestpacket.Text.Trim() != deviceEx2.port0.getMaxPackLen().ToString().Trim()) { deviceEx2.port0.setMaxPackLen(short.Parse(this.longestpacket.Text.Trim())); }
+            if (this.maxchar.Text.Trim() != deviceEx2.port0.getLeastTime().ToString().Trim()) { deviceEx2.port0.setLeastTime(short.Parse(this.maxchar.Text.Trim())); }
+            if (this.useurl.SelectedIndex != deviceEx2.port0.getURLEnable()) { deviceEx2.port0.setURLEnable(this.useurl.SelectedIndex); }
             if (this.destinationurl.Text.Trim() != deviceEx2.port0.getURL().Trim()) { deviceEx2.port0.setURL(this.destinationurl.Text.Trim()); }
 
             /// save time servers
@@ -792,12 +792,12 @@ namespace ZoneController.Views
             /// LAN2 UI settings
 
 
-            if (this.localport1.Text.Trim() != deviceEx2.port1.getLocalPort().ToString().Trim()) { deviceEx2.port1.setLocalPort((int)ushort.Parse(this.localport1.Text)); }
-            if (this.targetport1.Text.Trim() != deviceEx2.port1.getPeerPort().ToString().Trim()) { deviceEx2.port1.setPeerPort((int)ushort.Parse(this.targetport1.Text)); }
+            if (this.localport1.Text.Trim() != deviceEx2.port1.getLocalPort().ToString().Trim()) { deviceEx2.port1.setLocalPort(ushort.Parse(this.localport1.Text)); }
+            if (this.targetport1.Text.Trim() != deviceEx2.port1.getPeerPort().ToString().Trim()) { deviceEx2.port1.setPeerPort(ushort.Parse(this.targetport1.Text)); }
             if (this.baudrate1.SelectedIndex >= 0 && this.baudrate1.SelectedIndex < baud_values.Length && deviceEx2.port1.getBaud() != baud_values[this.baudrate1.SelectedIndex]) { deviceEx2.port1.setBaud(baud_values[this.baudrate1.SelectedIndex]); }
-            if (this.agreement1.SelectedIndex != (int)deviceEx2.port1.getProtocol()) { deviceEx2.port1.setProtocol(Convert.ToByte(this.agreement1.SelectedIndex)); }
-            if (this.parity1.SelectedIndex != (int)deviceEx2.port1.getParity()) { deviceEx2.port1.setParity(Convert.ToByte(this.parity1.SelectedIndex)); }
-            if (this.operatingmode1.SelectedIndex != (int)deviceEx2.port1.getWorkstyle()) { deviceEx2.port1.setWorkstyle(Convert.ToByte(this.operatingmode1.SelectedIndex)); }
+            if (this.agreement1.SelectedIndex != deviceEx2.port1.getProtocol()) { deviceEx2.port1.setProtocol(Convert.ToByte(this.agreement1.SelectedIndex)); }
+            if (this.parity1.SelectedIndex != deviceEx2.port1.getParity()) { deviceEx2.port1.setParity(Convert.ToByte(this.parity1.SelectedIndex)); }
+            if (this.operatingmode1.SelectedIndex != deviceEx2.port1.getWorkstyle()) { deviceEx2.port1.setWorkstyle(Convert.ToByte(this.operatingmode1.SelectedIndex)); }
             if (this.aimsip1.Text != deviceEx2.port1.getPeerIP()) { deviceEx2.port1.setPeerIP(this.aimsip1.Text); }
             if (this.databits1.SelectedIndex == 0)
             {
@@ -815,15 +815,15 @@ namespace ZoneController.Views
             {
                 if (deviceEx2.port1.getStopBit() != 2) { deviceEx2.port1.setStopBit(2); }
             }
-            if (this.flowcontrol1.SelectedIndex != (int)deviceEx2.port1.getFlowCtrl()) { deviceEx2.port1.setFlowCtrl((int)this.flowcontrol1.SelectedIndex); }
-            if (this.keepalive1.Text.Trim() != deviceEx2.port1.getKeepLive().ToString().Trim()) { deviceEx2.port1.setKeepLive((int)short.Parse(this.keepalive1.Text.Trim())); }
-            if (this.longestpacket1.Text.Trim() != deviceEx2.port1.getMaxPackLen().ToString().Trim()) { deviceEx2.port1.setMaxPackLen((int)short.Parse(this.longestpacket1.Text.Trim())); }
-            if (this.maxchar1.Text.Trim() != deviceEx2.port1.getLeastTime().ToString().Trim()) { deviceEx2.port1.setLeastTime((int)short.Parse(this.maxchar1.Text.Trim())); }
-            if (this.useurl1.SelectedIndex != deviceEx2.port1.getURLEnable()) { deviceEx2.port1.setURLEnable((int)this.useurl1.SelectedIndex); }
+            if (this.flowcontrol1.SelectedIndex != deviceEx2.port1.getFlowCtrl()) { deviceEx2.port1.setFlowCtrl(this.flowcontrol1.SelectedIndex); }
+            if (this.keepalive1.Text.Trim() != deviceEx2.port1.getKeepLive().ToString().Trim()) { deviceEx2.port1.setKeepLive(short.Parse(this.keepalive1.Text.Trim())); }
+            if (this.longestpacket1.Text.Trim() != deviceEx2.port1.getMaxPackLen().ToString().Trim()) { deviceEx2.port1.setMaxPackLen(short.Parse(this.longestpacket1.Text.Trim())); }
+            if (this.maxchar1.Text.Trim() != deviceEx2.port1.getLeastTime().ToString().Trim()) { deviceEx2.port1.setLeastTime(short.Parse(this.maxchar1.Text.Trim())); }
+            if (this.useurl1.SelectedIndex != deviceEx2.port1.getURLEnable()) { deviceEx2.port1.setURLEnable(this.useurl1.SelectedIndex); }
             if (this.destinationurl1.Text.Trim() != deviceEx2.port1.getURL().Trim()) { deviceEx2.port1.setURL(this.destinationurl1.Text.Trim()); }
 
 
-            if (this.sip_port.Text.Trim() != deviceEx2.getSIPPort().ToString().Trim()) { deviceEx2.setSIPPort((int)ushort.Parse(sip_port.Text)); }
+            if (this.sip_port.Text.Trim() != deviceEx2.getSIPPort().ToString().Trim()) { deviceEx2.setSIPPort(ushort.Parse(sip_port.Text)); }
             if (this.sipserverip.Text.Trim(_trim) != deviceEx2.getSipServer().Trim(_trim)) { deviceEx2.setSipServer(this.sipserverip.Text.Trim(_trim)); }
 
             if (this.sip_password.Text.Trim() != deviceEx2.getSIPPassword().Trim()) { deviceEx2.setSIPPassword(this.sip_password.Text); }
@@ -865,14 +865,14 @@ namespace ZoneController.Views
 
             //// Multicast Groupcast UI
 
-            if (this.groupcast1.Text.Trim() != deviceEx2.getGroup1_Mcast().ToString()) { deviceEx2.setGroup1_Mcast((int)short.Parse(this.groupcast1.Text)); }
-            if (this.groupcast2.Text.Trim() != deviceEx2.getGroup2_Mcast().ToString()) { deviceEx2.setGroup2_Mcast((int)short.Parse(this.groupcast2.Text)); }
-            if (this.groupcast3.Text.Trim() != deviceEx2.getGroup3_Mcast().ToString()) { deviceEx2.setGroup3_Mcast((int)short.Parse(this.groupcast3.Text)); }
-            if (this.groupcast4.Text.Trim() != deviceEx2.getGroup4_Mcast().ToString()) { deviceEx2.setGroup4_Mcast((int)short.Parse(this.groupcast4.Text)); }
-            if (this.groupcast5.Text.Trim() != deviceEx2.getGroup5_Mcast().ToString()) { deviceEx2.setGroup5_Mcast((int)short.Parse(this.groupcast5.Text)); }
-            if (this.groupcast6.Text.Trim() != deviceEx2.getGroup6_Mcast().ToString()) { deviceEx2.setGroup6_Mcast((int)short.Parse(this.groupcast6.Text)); }
-            if (this.groupcast7.Text.Trim() != deviceEx2.getGroup7_Mcast().ToString()) { deviceEx2.setGroup7_Mcast((int)short.Parse(this.groupcast7.Text)); }
-            if (this.groupcast8.Text.Trim() != deviceEx2.getGroup8_Mcast().ToString()) { deviceEx2.setGroup8_Mcast((int)short.Parse(this.groupcast8.Text)); }
+            if (this.groupcast1.Text.Trim() != deviceEx2.getGroup1_Mcast().ToString()) { deviceEx2.setGroup1_Mcast(short.Parse(this.groupcast1.Text)); }
+            if (this.groupcast2.Text.Trim() != deviceEx2.getGroup2_Mcast().ToString()) { deviceEx2.setGroup2_Mcast(short.Parse(this.groupcast2.Text)); }
+            if (this.groupcast3.Text.Trim() != deviceEx2.getGroup3_Mcast().ToString()) { deviceEx2.setGroup3_Mcast(short.Parse(this.groupcast3.Text)); }
+            if (this.groupcast4.Text.Trim() != deviceEx2.getGroup4_Mcast().ToString()) { deviceEx2.setGroup4_Mcast(short.Parse(this.groupcast4.Text)); }
+            if (this.groupcast5.Text.Trim() != deviceEx2.getGroup5_Mcast().ToString()) { deviceEx2.setGroup5_Mcast(short.Parse(this.groupcast5.Text)); }
+            if (this.groupcast6.Text.Trim() != deviceEx2.getGroup6_Mcast().ToString()) { deviceEx2.setGroup6_Mcast(short.Parse(this.groupcast6.Text)); }
+            if (this.groupcast7.Text.Trim() != deviceEx2.getGroup7_Mcast().ToString()) { deviceEx2.setGroup7_Mcast(short.Parse(this.groupcast7.Text)); }
+            if (this.groupcast8.Text.Trim() != deviceEx2.getGroup8_Mcast().ToString()) { deviceEx2.setGroup8_Mcast(short.Parse(this.groupcast8.Text)); }
 
             /// Button Config UI
             if (this.custombutton1.Text.Trim() != deviceEx2.getBtn01CustomService1()) { deviceEx2.setBtn01CustomService1(this.custombutton1.Text.Trim()); }
@@ -883,7 +883,7 @@ namespace ZoneController.Views
 
 
             deviceEx2.setTB_INPUT_CHANNEL(this.talk_inputchannel.SelectedIndex);
-            deviceEx2.setTB_AEC_LEVEL((int)this.talk_aec.SelectedIndex);
+            deviceEx2.setTB_AEC_LEVEL(this.talk_aec.SelectedIndex);
 
             // The talk settings are written on every Modify, unlike the compare-then-set fields
             // above. Auto Hang Up overrides the chosen time and stores 61, matching the check in
@@ -1265,7 +1265,7 @@ namespace ZoneController.Views
 
         private void mcastlist_LoadingRow(object sender, DataGridRowEventArgs e)
         {
-            e.Row.Header = (e.Row.GetIndex()).ToString();
+            e.Row.Header = e.Row.GetIndex().ToString();
         }
 
         private void mcastlist_Drop(object sender, DragEventArgs e)
@@ -1351,8 +1351,7 @@ namespace ZoneController.Views
             mcastDirectoryObject selectedEntry = mcastlist.Items[prevRowIndex] as mcastDirectoryObject;
 
             if (selectedEntry == null) { return; }
-            DragDropEffects dragDropEffects = DragDropEffects.Move;
-            if (DragDrop.DoDragDrop(mcastlist, selectedEntry, dragDropEffects) != DragDropEffects.None)
+            if (DragDrop.DoDragDrop(mcastlist, selectedEntry, DragDropEffects.Move) != DragDropEffects.None)
             {
                 mcastlist.SelectedItem = selectedEntry;
             }
@@ -1437,8 +1436,7 @@ namespace ZoneController.Views
             ContactDirectoryObject selectedEntry = directorylist.Items[prevRowIndex] as ContactDirectoryObject;
 
             if (selectedEntry == null) { return; }
-            DragDropEffects dragDropEffects = DragDropEffects.Move;
-            if (DragDrop.DoDragDrop(directorylist, selectedEntry, dragDropEffects) != DragDropEffects.None)
+            if (DragDrop.DoDragDrop(directorylist, selectedEntry, DragDropEffects.Move) != DragDropEffects.None)
             {
                 directorylist.SelectedItem = selectedEntry;
             }
@@ -1483,7 +1481,7 @@ namespace ZoneController.Views
             string current_mac = deviceEx2.Mac;
             Log.Debug("mcast save list called for " + current_mac);
 
-            var res=new MessageBoxResult();
+            MessageBoxResult res;
             if (doPush == null)
             { res = BespokeFusion.MaterialMessageBox.ShowWithCancel("Are you sure you want to save?", false); }
             else
@@ -1557,9 +1555,7 @@ namespace ZoneController.Views
 
                 int number = 1;
                 mcastlist.Items.Refresh();
-                List<mcastDirectoryObject> row = (from object t1 in (IEnumerable)this.mcastlist.Items
-                                                  where t1 is mcastDirectoryObject
-                                                  select t1).Cast<mcastDirectoryObject>().ToList();
+                List<mcastDirectoryObject> row = mcastlist.Items.OfType<mcastDirectoryObject>().ToList();
              
                 foreach (ZoneController.Database.Entity.mcastDirectoryObject r in row)
                 {
@@ -1648,7 +1644,7 @@ namespace ZoneController.Views
             string current_mac = mac ?? deviceEx2.Mac;
             Log.Debug("contact save list called for "+current_mac);
 
-            var res = new MessageBoxResult();
+            MessageBoxResult res;
             if (doPush == null)
             { res = MaterialMessageBox.ShowWithCancel("Are you sure you want to save?", false); }
             else

@@ -478,8 +478,7 @@ namespace ZoneController.Views
 
             Log.Debug("ID = " + param.ToString());
 
-            Guid _id;
-            _id = Guid.Parse(param.ToString());
+            Guid _id = Guid.Parse(param.ToString());
 
             using (var _db = new SQLiteDBContext())
             {
@@ -525,7 +524,6 @@ namespace ZoneController.Views
             filename = filename.Replace(":", "_");
             Log.Debug("Load Filename " + filename);
 
-            var deviceEx = new DeviceEx2();
             try
             {
                 byte[] data = File.ReadAllBytes(filename);
@@ -536,7 +534,7 @@ namespace ZoneController.Views
                 // own firmware.
                 string firmwareversion = "V4.2.3C";
 
-                deviceEx = new DeviceEx2(data, firmwareversion);
+                var deviceEx = new DeviceEx2(data, firmwareversion);
 
                 Log.Debug("====================== finished build DeviceEx4============ ");
 
