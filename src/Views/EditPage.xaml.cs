@@ -1265,7 +1265,7 @@ namespace ZoneController.Views
 
         private void mcastlist_LoadingRow(object sender, DataGridRowEventArgs e)
         {
-            e.Row.Header = e.Row.GetIndex().ToString();
+            e.Row.Header = (e.Row.GetIndex()).ToString();
         }
 
         private void mcastlist_Drop(object sender, DragEventArgs e)

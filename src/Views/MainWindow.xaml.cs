@@ -478,7 +478,8 @@ namespace ZoneController.Views
 
             Log.Debug("ID = " + param.ToString());
 
-            Guid _id = Guid.Parse(param.ToString());
+            Guid _id;
+            _id = Guid.Parse(param.ToString());
 
             using (var _db = new SQLiteDBContext())
             {
